@@ -1,16 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Declared outside the namespace.
-/// </summary>
-public enum GameMusic
-{
-    INTRO,
-    BGM,
-    FINAL
-}
-
 namespace Dalvanix
 {
     public class UI : MonoBehaviour
