@@ -1,0 +1,174 @@
+using System;
+using System.Linq;
+using Dalvanix.Play;
+using UnityEngine;
+using Xunit;
+
+namespace Dalvanix.Tests
+{
+    public class GameTests
+    {
+        private static Scene InGame()
+        {
+            Scene scene = new Scene();
+            scene.Frame(down: KeyCode.Space);
+            scene.Hold(KeyCode.RightArrow);
+            scene.Hold(KeyCode.RightArrow);
+            Assert.Same(scene.gameStateManager.game, scene.ActiveScreen());
+            return scene;
+        }
+
+        /// <summary>
+        /// The question on screen, looked up by its demand in the data file.
+        /// </summary>
+        private static Question Shown(Scene scene)
+        {
+            Data data = JsonUtility.FromJson<Data>(scene.gameplay.dataText.text);
+            Question question = data.questions.Single(q => q.demand == scene.ui.demand.text);
+            Assert.Same(scene.ui.spriteAssets[(int)question.tribe], scene.ui.personImage.sprite);
+            return question;
+        }
+
+        private static Demographic[] Groups(Scene scene)
+        {
+            return scene.gameplay.currentArea.sectors.SelectMany(sector => sector.demographic).ToArray();
+        }
+
+        private static void AssertFreshRound(Scene scene)
+        {
+            Assert.Equal(Gameplay.questionCount, scene.gameplay.currentArea.sectors.Sum(sector => sector.score));
+            Assert.All(Groups(scene), group => Assert.Equal(group.population / 2, group.poll));
+            Assert.Equal(0, scene.gameplay.questionIndex);
+            Shown(scene);
+            Assert.All(new[] { scene.ui.RedHeart, scene.ui.BlueHeart, scene.ui.GreenHeart },
+                heart => Assert.Equal(new Vector3(1.0f, 1.0f, 1.0f), heart.transform.localScale));
+        }
+
+        private static void AssertHeart(float expected, GameObject heart)
+        {
+            Assert.Equal(expected, heart.transform.localScale.x, 3);
+            Assert.Equal(expected, heart.transform.localScale.y, 3);
+        }
+
+        [Fact]
+        public void StartShowsOpeningWithAFreshRound()
+        {
+            Scene scene = new Scene();
+
+            Assert.Same(scene.gameStateManager.opening, scene.ActiveScreen());
+            Assert.Same(scene.gameAudio.intro, scene.gameAudio.musicSource.clip);
+            Assert.Equal(new[] { "275", "265", "270" }, scene.ui.populationTexts.Select(text => text.text));
+            AssertFreshRound(scene);
+        }
+
+        [Fact]
+        public void KeysMoveThroughTheScreens()
+        {
+            Scene scene = new Scene();
+            scene.Hold(KeyCode.LeftArrow);
+            Assert.Same(scene.gameStateManager.calibration, scene.ActiveScreen());
+
+            scene = new Scene();
+            scene.Frame(down: KeyCode.Space);
+            Assert.Same(scene.gameStateManager.calibration, scene.ActiveScreen());
+            Assert.True(scene.ui.videoHolder.activeSelf);
+
+            scene.Hold(KeyCode.LeftArrow);
+            Assert.Same(scene.gameStateManager.calibration, scene.ActiveScreen());
+
+            scene.Frame(down: KeyCode.RightArrow);
+            Assert.Same(scene.ui.karHandRight, scene.ui.myKar.sprite);
+            scene.Frame(up: KeyCode.RightArrow);
+            Assert.Same(scene.ui.karHandNormal, scene.ui.myKar.sprite);
+
+            scene.Hold(KeyCode.RightArrow);
+            Assert.Same(scene.gameStateManager.naration, scene.ActiveScreen());
+            Assert.False(scene.ui.videoHolder.activeSelf);
+
+            scene.Hold(KeyCode.RightArrow);
+            Assert.Same(scene.gameStateManager.game, scene.ActiveScreen());
+            Assert.Same(scene.gameAudio.bgm, scene.gameAudio.musicSource.clip);
+
+            scene.Frame(down: KeyCode.LeftArrow);
+            Assert.Same(scene.ui.karHandLeft, scene.ui.myKar.sprite);
+            Assert.Same(scene.inputManager.bNo1, scene.inputManager.btnNo.sprite);
+            Assert.Same(scene.inputManager.bYes2, scene.inputManager.btnYes.sprite);
+            Assert.True(scene.inputManager.HandNo.enabled);
+            Assert.False(scene.inputManager.HandYes.enabled);
+        }
+
+        [Fact]
+        public void AnswersMoveThePollsAndHearts()
+        {
+            Scene scene = InGame();
+            float[] hearts = { 1.0f, 1.0f, 1.0f };
+
+            foreach (bool yes in new[] { true, false })
+            {
+                Question question = Shown(scene);
+                Effect[] effects = yes ? question.yesEffects : question.noEffects;
+                int polls = Groups(scene).Sum(group => group.poll);
+
+                scene.Hold(yes ? KeyCode.RightArrow : KeyCode.LeftArrow);
+
+                Assert.Equal(polls + effects.Sum(effect => effect.val), Groups(scene).Sum(group => group.poll));
+                foreach (Effect effect in effects)
+                {
+                    hearts[(int)effect.target] += effect.val > 0 ? 0.1f : -0.1f;
+                }
+                AssertHeart(hearts[0], scene.ui.RedHeart);
+                AssertHeart(hearts[1], scene.ui.BlueHeart);
+                AssertHeart(hearts[2], scene.ui.GreenHeart);
+                Assert.NotEqual(question.demand, scene.ui.demand.text);
+                Assert.Same(yes ? scene.gameAudio.yesAnswered : scene.gameAudio.noAnswered, scene.gameAudio.sfxSource.clip);
+            }
+            Assert.Equal(2, scene.gameplay.questionIndex);
+        }
+
+        [Fact]
+        public void RightHandOnResultStartsANewRound()
+        {
+            Scene scene = InGame();
+            for (int i = 0; i < Gameplay.questionCount; ++i)
+            {
+                scene.Hold(KeyCode.RightArrow);
+            }
+            Assert.Same(scene.gameStateManager.result, scene.ActiveScreen());
+
+            scene.Hold(KeyCode.RightArrow);
+
+            Assert.Same(scene.gameStateManager.calibration, scene.ActiveScreen());
+            Assert.Same(scene.gameAudio.intro, scene.gameAudio.musicSource.clip);
+            AssertFreshRound(scene);
+        }
+
+        [Fact]
+        public void BodyTrackingDrivesTheSameFlow()
+        {
+            Scene scene = new Scene();
+            scene.kinectManager.SkeletonIsTracked = true;
+            scene.kinectManager.RightHandPosition = new Vector3(0.0f, 0.3f, 0.0f);
+            for (int i = 0; i < Scene.HoldFrames; ++i)
+            {
+                scene.Frame();
+            }
+            Assert.Same(scene.gameStateManager.opening, scene.ActiveScreen());
+
+            // Tracked in Opening, then the raised right hand held past a second.
+            scene.Body(0.3f, -0.5f);
+            Assert.Same(scene.gameStateManager.naration, scene.ActiveScreen());
+
+            scene.Body(-0.5f, -0.5f);
+            Assert.Same(scene.ui.karHandNormal, scene.ui.myKar.sprite);
+            Assert.Same(scene.gameStateManager.naration, scene.ActiveScreen());
+
+            scene.Body(0.0f, -0.5f);
+            Assert.Same(scene.gameStateManager.game, scene.ActiveScreen());
+
+            scene.Body(-0.5f, 0.0f);
+            Assert.Same(scene.ui.karHandLeft, scene.ui.myKar.sprite);
+            Assert.Equal(1, scene.gameplay.questionIndex);
+            Assert.Same(scene.gameAudio.noAnswered, scene.gameAudio.sfxSource.clip);
+        }
+    }
+}
