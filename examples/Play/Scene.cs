@@ -166,7 +166,7 @@ namespace Dalvanix.Play
             text.AppendLine($"screen: {ActiveScreen()?.name}{(ui.videoHolder.activeSelf ? " (video on)" : "")}");
             text.AppendLine($"music: {gameAudio.musicSource.clip?.name}  sound: {gameAudio.sfxSource.clip?.name}");
             text.AppendLine($"character: {ui.myKar.sprite?.name}  yes: {inputManager.btnYes.sprite?.name}  no: {inputManager.btnNo.sprite?.name}");
-            text.AppendLine($"question {gameplay.questionIndex + 1}: [{ui.personImage.sprite?.name}] {ui.demand.text}");
+            text.AppendLine($"question {Math.Min(gameplay.questionIndex + 1, Gameplay.questionCount)}: [{ui.personImage.sprite?.name}] {ui.demand.text}");
             text.AppendLine($"hearts: red {ui.RedHeart.transform.localScale.x:F1}  blue {ui.BlueHeart.transform.localScale.x:F1}  green {ui.GreenHeart.transform.localScale.x:F1}");
             if (gameStateManager.result.activeSelf)
             {

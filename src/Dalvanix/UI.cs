@@ -123,8 +123,8 @@ namespace Dalvanix
             float allP = (float) pollCount / (float) population;
 
             float redX = redP * 100;
-            float blueX = greenP * 100;
-            float greenX = blueP * 100;
+            float blueX = blueP * 100;
+            float greenX = greenP * 100;
             float allX = allP * 100f;
 
             float redEnemy = 100 - redX;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Dalvanix.Play;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Dalvanix.Tests
@@ -123,6 +124,47 @@ namespace Dalvanix.Tests
                 Assert.Same(yes ? scene.gameAudio.yesAnswered : scene.gameAudio.noAnswered, scene.gameAudio.sfxSource.clip);
             }
             Assert.Equal(2, scene.gameplay.questionIndex);
+        }
+
+        private static void AssertSupport(int polls, int population, Text percentage, Text opponent)
+        {
+            float support = (float)polls / population * 100;
+            Assert.Equal(support.ToString("F2") + "%", percentage.text);
+            Assert.Equal((100 - support).ToString("F2") + "%", opponent.text);
+        }
+
+        [Fact]
+        public void TenthAnswerShowsEachTribesOwnSupport()
+        {
+            Scene scene = InGame();
+            string[] demands = new string[Gameplay.questionCount];
+            for (int i = 0; i < Gameplay.questionCount; ++i)
+            {
+                demands[i] = scene.ui.demand.text;
+                scene.Hold(i % 3 == 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
+            }
+            Assert.Equal(Gameplay.questionCount, demands.Distinct().Count());
+            Assert.Same(scene.gameStateManager.result, scene.ActiveScreen());
+
+            Demographic[] groups = Groups(scene);
+            int[] polls = new int[(int)Tribe.TribeCount];
+            foreach (Demographic group in groups)
+            {
+                polls[(int)group.tribe] += group.poll;
+            }
+            UI ui = scene.ui;
+            AssertSupport(polls[0], 275, ui.redPercentageText, ui.redEnemyPercentageText);
+            AssertSupport(polls[1], 265, ui.bluePercentageText, ui.blueEnemyPercentageText);
+            AssertSupport(polls[2], 270, ui.greenPercentageText, ui.greenEnemyPercentageText);
+            AssertSupport(polls.Sum(), 810, ui.allPercentageText, ui.allEnemyPercentageText);
+            bool win = (float)polls.Sum() / 810 > 0.5f;
+            Assert.Equal(win ? "Congratulations!" : "You Lose!", ui.resultText.text);
+            Assert.Same(win ? scene.gameAudio.win : scene.gameAudio.lose, scene.gameAudio.musicSource.clip);
+
+            string shown = scene.Show();
+            scene.gameplay.OnQuestionAnswered(true);
+            Assert.Equal(shown, scene.Show());
+            Assert.Equal(polls.Sum(), Groups(scene).Sum(group => group.poll));
         }
 
         [Fact]
