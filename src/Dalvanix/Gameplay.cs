@@ -234,7 +234,7 @@ namespace Dalvanix
 
                 Effect effect = effects[i];
 
-                int idx = Random.Range(0, candidateDemographic.Count - 1);
+                int idx = Random.Range(0, candidateDemographic.Count);
 
                 // Counts only the sign of each effect: a positive val adds 1, and zero or negative
                 // subtracts 1. Each count later changes a heart's scale by 0.1.

@@ -168,6 +168,31 @@ namespace Dalvanix.Tests
         }
 
         [Fact]
+        public void SingleEffectCanMoveTheLastSector()
+        {
+            Scene scene = InGame();
+            bool moved = false;
+            for (int answers = 0; answers < 200 && !moved; ++answers)
+            {
+                if (scene.gameStateManager.result.activeSelf)
+                {
+                    scene.Hold(KeyCode.RightArrow);
+                    scene.Hold(KeyCode.RightArrow);
+                    scene.Hold(KeyCode.RightArrow);
+                }
+                Question question = Shown(scene);
+                Sector last = scene.gameplay.currentArea.sectors[^1];
+                int[] polls = last.demographic.Select(group => group.poll).ToArray();
+
+                scene.Hold(KeyCode.RightArrow);
+
+                moved = question.yesEffects.Length == 1
+                    && !polls.SequenceEqual(last.demographic.Select(group => group.poll));
+            }
+            Assert.True(moved);
+        }
+
+        [Fact]
         public void RightHandOnResultStartsANewRound()
         {
             Scene scene = InGame();
