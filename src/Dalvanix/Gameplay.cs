@@ -225,8 +225,8 @@ namespace Dalvanix
 
             int redCount = 0, blueCount = 0, greenCount = 0;
 
-            // Each effect changes one randomly picked candidate, which is then removed. The loop
-            // stops early once the pool is empty.
+            // Each effect changes one randomly picked candidate of its target tribe, which is then
+            // removed. The loop stops early once the pool is empty.
             for (int i = 0; i < effectLength; ++i)
             {
                 if (candidateDemographic.Count == 0)
@@ -234,7 +234,8 @@ namespace Dalvanix
 
                 Effect effect = effects[i];
 
-                int idx = Random.Range(0, candidateDemographic.Count);
+                List<Demographic> targetDemographic = candidateDemographic.FindAll(demographic => demographic.tribe == effect.target);
+                int idx = candidateDemographic.IndexOf(targetDemographic[Random.Range(0, targetDemographic.Count)]);
 
                 // Counts only the sign of each effect: a positive val adds 1, and zero or negative
                 // subtracts 1. Each count later changes a heart's scale by 0.1.

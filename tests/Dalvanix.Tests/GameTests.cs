@@ -35,6 +35,16 @@ namespace Dalvanix.Tests
             return scene.gameplay.currentArea.sectors.SelectMany(sector => sector.demographic).ToArray();
         }
 
+        private static int[] TribePolls(Scene scene)
+        {
+            int[] polls = new int[(int)Tribe.TribeCount];
+            foreach (Demographic group in Groups(scene))
+            {
+                polls[(int)group.tribe] += group.poll;
+            }
+            return polls;
+        }
+
         private static void AssertFreshRound(Scene scene)
         {
             Assert.Equal(Gameplay.questionCount, scene.gameplay.currentArea.sectors.Sum(sector => sector.score));
@@ -104,26 +114,29 @@ namespace Dalvanix.Tests
             Scene scene = InGame();
             float[] hearts = { 1.0f, 1.0f, 1.0f };
 
-            foreach (bool yes in new[] { true, false })
+            // Nine answers, so that answers moving two tribes come up too.
+            for (int i = 0; i < Gameplay.questionCount - 1; ++i)
             {
+                bool yes = i % 2 == 0;
                 Question question = Shown(scene);
                 Effect[] effects = yes ? question.yesEffects : question.noEffects;
-                int polls = Groups(scene).Sum(group => group.poll);
+                int[] polls = TribePolls(scene);
 
                 scene.Hold(yes ? KeyCode.RightArrow : KeyCode.LeftArrow);
 
-                Assert.Equal(polls + effects.Sum(effect => effect.val), Groups(scene).Sum(group => group.poll));
                 foreach (Effect effect in effects)
                 {
+                    polls[(int)effect.target] += effect.val;
                     hearts[(int)effect.target] += effect.val > 0 ? 0.1f : -0.1f;
                 }
+                Assert.Equal(polls, TribePolls(scene));
                 AssertHeart(hearts[0], scene.ui.RedHeart);
                 AssertHeart(hearts[1], scene.ui.BlueHeart);
                 AssertHeart(hearts[2], scene.ui.GreenHeart);
                 Assert.NotEqual(question.demand, scene.ui.demand.text);
                 Assert.Same(yes ? scene.gameAudio.yesAnswered : scene.gameAudio.noAnswered, scene.gameAudio.sfxSource.clip);
             }
-            Assert.Equal(2, scene.gameplay.questionIndex);
+            Assert.Equal(Gameplay.questionCount - 1, scene.gameplay.questionIndex);
         }
 
         private static void AssertSupport(int polls, int population, Text percentage, Text opponent)
@@ -146,12 +159,7 @@ namespace Dalvanix.Tests
             Assert.Equal(Gameplay.questionCount, demands.Distinct().Count());
             Assert.Same(scene.gameStateManager.result, scene.ActiveScreen());
 
-            Demographic[] groups = Groups(scene);
-            int[] polls = new int[(int)Tribe.TribeCount];
-            foreach (Demographic group in groups)
-            {
-                polls[(int)group.tribe] += group.poll;
-            }
+            int[] polls = TribePolls(scene);
             UI ui = scene.ui;
             AssertSupport(polls[0], 275, ui.redPercentageText, ui.redEnemyPercentageText);
             AssertSupport(polls[1], 265, ui.bluePercentageText, ui.blueEnemyPercentageText);
