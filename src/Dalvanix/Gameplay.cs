@@ -112,7 +112,7 @@ namespace Dalvanix
                 int remain       = questionCount;
                 // Lower bound of the first draw. Each later draw is bounded below by the previous
                 // sector's score.
-                int previousData = 2;
+                int previousScore = 2;
 
                 for (int i = 0; i < currentArea.sectors.Length; ++i)
                 {
@@ -124,10 +124,10 @@ namespace Dalvanix
                     }
                     else
                     {
-                        score = Random.Range(previousData, (int)(remain / 2.0f));
+                        score = Random.Range(previousScore, (int)(remain / 2.0f));
                     }
 
-                    previousData = score;
+                    previousScore = score;
 
                     remain -= score;
 
@@ -156,10 +156,7 @@ namespace Dalvanix
 
                 for (int i = 0; i < questionCount; ++i)
                 {
-                    // This local hides the constant inside the loop and holds the size of the
-                    // shrinking pool.
-                    int questionCount = tempQuestions.Count;
-                    int idx           = Random.Range(0, questionCount);
+                    int idx = Random.Range(0, tempQuestions.Count);
 
                     questions[i] = tempQuestions[idx];
                     tempQuestions.RemoveAt(idx);
