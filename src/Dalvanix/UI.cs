@@ -42,10 +42,9 @@ namespace Dalvanix
         {
             audio = gameplay.gameAudio;
 
-            // Indices follow Tribe order: 0 Red, 1 Blue, 2 Green.
-            populationTexts[0].text = gameplay.populations[0].ToString();
-            populationTexts[1].text = gameplay.populations[1].ToString();
-            populationTexts[2].text = gameplay.populations[2].ToString();
+            populationTexts[(int)Tribe.Red].text = gameplay.populations[(int)Tribe.Red].ToString();
+            populationTexts[(int)Tribe.Blue].text = gameplay.populations[(int)Tribe.Blue].ToString();
+            populationTexts[(int)Tribe.Green].text = gameplay.populations[(int)Tribe.Green].ToString();
         }
 
         public void InitHeart()
@@ -63,11 +62,11 @@ namespace Dalvanix
         {
             Vector3 RedScale = RedHeart.transform.localScale;
             Vector3 BlueScale = BlueHeart.transform.localScale;
-            Vector3 GreendScale = GreenHeart.transform.localScale;
+            Vector3 GreenScale = GreenHeart.transform.localScale;
 
             RedHeart.transform.localScale = new Vector3(RedScale.x + red, RedScale.y + red, 1.0f);
             BlueHeart.transform.localScale = new Vector3(BlueScale.x + blue, BlueScale.y + blue, 1.0f);
-            GreenHeart.transform.localScale = new Vector3(GreendScale.x + green, GreendScale.y + green, 1.0f);
+            GreenHeart.transform.localScale = new Vector3(GreenScale.x + green, GreenScale.y + green, 1.0f);
         }
 
         public void InitQuestion(Question question)
@@ -116,11 +115,11 @@ namespace Dalvanix
 
             int population = redPopulation + bluePopulation + greenPopulation;
 
-            float redP = (float)redPollCount / (float) redPopulation;
-            float blueP = (float)bluePollCount / (float) bluePopulation;
-            float greenP = (float)greenPollCount / (float) greenPopulation;
+            float redP = (float)redPollCount / redPopulation;
+            float blueP = (float)bluePollCount / bluePopulation;
+            float greenP = (float)greenPollCount / greenPopulation;
 
-            float allP = (float) pollCount / (float) population;
+            float allP = (float) pollCount / population;
 
             float redX = redP * 100;
             float blueX = blueP * 100;
