@@ -145,7 +145,7 @@ public class PositionCalibrationLevelController : MonoBehaviour
 			// the timer during Calibration only.
 			if (LhVar == 2 && RhVar == 2) {
 
-					Kar.sprite = (Sprite)img4;
+					Kar.sprite = img4;
 					
 					if (gameStateManager.currentState == GameState.Calibration) {
 							sTime = true;
