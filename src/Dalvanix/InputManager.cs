@@ -196,10 +196,6 @@ namespace Dalvanix
         {
             if (isRight)
             {
-                if (!IsSet(HandState.RightUp))
-                {
-                }
-
                 handState |= HandState.RightUp;
 
                 if (IsSet(HandState.LeftUp))
@@ -209,10 +205,6 @@ namespace Dalvanix
             }
             else
             {
-                if (!IsSet(HandState.LeftUp))
-                {
-                }
-
                 handState |= HandState.LeftUp;
 
                 if (IsSet(HandState.RightUp))
