@@ -184,13 +184,3 @@ namespace UnityEngine.UI
         public string text;
     }
 }
-
-namespace UnityEngine.SceneManagement
-{
-    /// <summary>
-    /// Two scripts import this namespace and use nothing of it.
-    /// </summary>
-    public static class SceneManager
-    {
-    }
-}
